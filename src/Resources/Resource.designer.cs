@@ -121,8 +121,8 @@ namespace com.tortavex {
 			public const int action_image = 2131361808;
 			public const int action_text = 2131361809;
 			public const int actions = 2131361824;
-			public const int adContainer = 2131361806;
-			public const int adContainerTop = 2131361803;
+			public const int AdBotLbl = 2131361806;
+			public const int AdTopLbl = 2131361803;
 			public const int async = 2131361798;
 			public const int blocking = 2131361799;
 			public const int cancel_action = 2131361811;
@@ -140,7 +140,7 @@ namespace com.tortavex {
 			public const int notification_background = 2131361823;
 			public const int notification_main_column = 2131361816;
 			public const int notification_main_column_container = 2131361815;
-			public const int pB1 = 2131361804;
+			public const int ProgressBar = 2131361804;
 			public const int right_icon = 2131361822;
 			public const int right_side = 2131361817;
 			public const int status_bar_latest_event_content = 2131361812;
@@ -149,7 +149,7 @@ namespace com.tortavex {
 			public const int text2 = 2131361796;
 			public const int time = 2131361818;
 			public const int title = 2131361797;
-			public const int webviewCont = 2131361805;
+			public const int Lbl = 2131361805;
 			
 			static Id() {
 				Android.Runtime.ResourceIdManager.UpdateIdValues();

@@ -152,7 +152,7 @@ namespace com.tortavex
                     }
                 }
 
-                if (MainApp.AppType == AppType.URL)
+                if (MainApp.AppType == AppType.WP)
                 {
                     using (WebClient wc = new WebClient())
                     {
