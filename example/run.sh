@@ -4,8 +4,12 @@
 set -euo pipefail
 cd "$(dirname "$0")/.."
 port=${PORT:-8080}
-dotnet build -nologo -v q -clp:NoSummary stubs/ContentHost >&2
-dotnet build -nologo -v q -clp:NoSummary example >&2
+build() {
+    local log
+    log=$(dotnet build -nologo -v q "$1" 2>&1) || { echo "$log" >&2; return 1; }
+}
+build stubs/ContentHost
+build example
 dotnet stubs/ContentHost/bin/Debug/net10.0/ContentHost.dll "$port" &
 host=$!
 trap 'kill $host' EXIT

@@ -209,7 +209,7 @@ namespace Android.Webkit
             if (_current <= 0)
                 return;
             _current--;
-            Console.WriteLine("back to " + Url);
+            Print();
         }
 
         public void LoadDataWithBaseURL(string baseUrl, string data, string mimeType, string encoding, string historyUrl)
@@ -271,11 +271,16 @@ namespace Android.Webkit
             _history.RemoveRange(_current + 1, _history.Count - _current - 1);
             _history.Add((url, html));
             _current++;
-            var text = Regex.Replace(Regex.Replace(html, @"<(head|script|style)[^>]*>.*?</\1>|<[^>]*>", " ", RegexOptions.Singleline), @"\s+", " ").Trim();
-            Console.WriteLine("page " + url + ": " + (text.Length > 120 ? text.Substring(0, 120) + "..." : text));
+            Print();
             var refresh = Regex.Match(html, "http-equiv=\"refresh\" content=\"\\d+;\\s*url=([^\"]*)\"", RegexOptions.IgnoreCase);
             if (refresh.Success)
                 Looper.Post(() => LoadUrl(refresh.Groups[1].Value));
+        }
+
+        private void Print()
+        {
+            var text = Regex.Replace(Regex.Replace(Html, @"<(head|script|style)[^>]*>.*?</\1>|<[^>]*>", " ", RegexOptions.Singleline), @"\s+", " ").Trim();
+            Console.WriteLine("page " + Url + ": " + (text.Length > 120 ? text.Substring(0, 120) + "..." : text));
         }
 
         public class WebViewTransport
