@@ -1,5 +1,9 @@
 using System;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using Android.Content;
 using Android.Gms.Ads;
 using Android.OS;
 using Android.Views;
@@ -63,6 +67,26 @@ namespace com.tortavex.Tests
             Looper.Invoke(() => webView.LoadUrl("about:blank"));
             Assert.True(Press(activity, Keycode.Back));
             Assert.Contains("script: back()", Screen);
+        }
+
+        [Fact]
+        public void BackWhileTheConfigIsStillDownloadingIsSwallowed()
+        {
+            var stalled = new TcpListener(IPAddress.Loopback, 0);
+            stalled.Start();
+            MainApp.AppHost = "127.0.0.1:" + ((IPEndPoint)stalled.LocalEndpoint).Port;
+            MainApp.AppUrl = "";
+            var activity = new TilesActivity();
+            activity.Launch(new Intent());
+            using (stalled.AcceptTcpClient())
+            {
+                Looper.WaitForIdle();
+                Assert.True(Press(activity, Keycode.Back));
+            }
+            stalled.Stop();
+            while (activity.Window.Flags.HasFlag(WindowManagerFlags.NotTouchable))
+                Thread.Sleep(20);
+            Assert.Contains("Error loading config", Screen);
         }
 
         [Fact]

@@ -236,7 +236,7 @@ namespace com.tortavex
         {
             if (keyCode == Keycode.Back && _webView != null)
             {
-                if (MainApp.AppType == AppType.VK && _webView.Url.IndexOf(MainApp.AppHost, StringComparison.InvariantCultureIgnoreCase) != -1)
+                if (MainApp.AppType == AppType.VK && _webView.Url != null && _webView.Url.IndexOf(MainApp.AppHost, StringComparison.InvariantCultureIgnoreCase) != -1)
                 {
                     _webView.LoadUrl("javascript:back()");
                 }
@@ -248,7 +248,7 @@ namespace com.tortavex
                 {
                     using (var wbfl = _webView.CopyBackForwardList())
                     {
-                        if (wbfl.CurrentIndex == 0)
+                        if (wbfl.CurrentIndex <= 0)
                         {
                             return true;
                         }
