@@ -121,8 +121,8 @@ namespace com.tortavex {
 			public const int action_image = 2131361808;
 			public const int action_text = 2131361809;
 			public const int actions = 2131361824;
-			public const int AdBotLbl = 2131361806;
-			public const int AdTopLbl = 2131361803;
+			public const int adContainer = 2131361806;
+			public const int adContainerTop = 2131361803;
 			public const int async = 2131361798;
 			public const int blocking = 2131361799;
 			public const int cancel_action = 2131361811;
@@ -149,7 +149,7 @@ namespace com.tortavex {
 			public const int text2 = 2131361796;
 			public const int time = 2131361818;
 			public const int title = 2131361797;
-			public const int Lbl = 2131361805;
+			public const int webviewCont = 2131361805;
 			
 			static Id() {
 				Android.Runtime.ResourceIdManager.UpdateIdValues();

@@ -122,7 +122,7 @@ namespace com.tortavex.Tests
 
         internal static WebView WebViewOf(TilesActivity activity)
         {
-            return Children(activity, Resource.Id.Lbl).OfType<WebView>().Single();
+            return Children(activity, Resource.Id.webviewCont).OfType<WebView>().Single();
         }
 
         internal static string Read(WebResourceResponse response)

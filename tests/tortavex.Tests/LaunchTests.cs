@@ -29,10 +29,10 @@ namespace com.tortavex.Tests
             Assert.Equal(Config, File.ReadAllText(CachePath("Config")));
             Assert.False(File.Exists(CachePath("_old_page")));
             Assert.True(File.Exists(CachePath("keep.css")));
-            Assert.Equal("unit-1", Assert.IsType<AdView>(Assert.Single(Children(activity, Resource.Id.AdBotLbl))).AdUnitId);
-            Assert.Empty(Children(activity, Resource.Id.AdTopLbl));
+            Assert.Equal("unit-1", Assert.IsType<AdView>(Assert.Single(Children(activity, Resource.Id.adContainer))).AdUnitId);
+            Assert.Empty(Children(activity, Resource.Id.adContainerTop));
             Assert.Equal(ViewStates.Gone, activity.FindViewById<ProgressBar>(Resource.Id.ProgressBar).Visibility);
-            Assert.Equal(ViewStates.Gone, Children(activity, Resource.Id.Lbl).OfType<ProgressBar>().Single().Visibility);
+            Assert.Equal(ViewStates.Gone, Children(activity, Resource.Id.webviewCont).OfType<ProgressBar>().Single().Visibility);
             var webView = WebViewOf(activity);
             Assert.Equal(AppPageUrl, webView.Url);
             Assert.Equal("<html><body>Jokes</body></html>", webView.Html);
@@ -53,7 +53,7 @@ namespace com.tortavex.Tests
 
             Assert.Equal(new[] { "keep" }, TilesActivity.PermanentContent);
             Assert.True(File.Exists(CachePath("_old_page")));
-            Assert.Empty(Children(activity, Resource.Id.AdBotLbl));
+            Assert.Empty(Children(activity, Resource.Id.adContainer));
             Assert.Equal(AppPageUrl, WebViewOf(activity).Url);
             Assert.Equal("<html><body>Jokes</body></html>", WebViewOf(activity).Html);
         }
@@ -82,7 +82,7 @@ namespace com.tortavex.Tests
             var activity = Start(appUrl);
 
             Assert.Contains("/GetWordpressConfig?site=demo&aid=" + Aid, Host.Requests.Select(r => r.Url));
-            Assert.Equal("wp-unit", Assert.IsType<AdView>(Assert.Single(Children(activity, Resource.Id.AdTopLbl))).AdUnitId);
+            Assert.Equal("wp-unit", Assert.IsType<AdView>(Assert.Single(Children(activity, Resource.Id.adContainerTop))).AdUnitId);
             Assert.Equal(appUrl + "&aid=" + Aid, WebViewOf(activity).Url);
             Assert.Equal("<html><body>Blog</body></html>", WebViewOf(activity).Html);
         }

@@ -114,9 +114,9 @@ namespace com.tortavex.Tests
             activity.TurnAdsOn("unit-10", true);
             Looper.WaitForIdle();
 
-            var ad = Assert.IsType<AdView>(Assert.Single(Children(activity, Resource.Id.AdTopLbl)));
+            var ad = Assert.IsType<AdView>(Assert.Single(Children(activity, Resource.Id.adContainerTop)));
             Assert.Equal(("unit-9", AdSize.Banner), (ad.AdUnitId, ad.AdSize));
-            Assert.Empty(Children(activity, Resource.Id.AdBotLbl));
+            Assert.Empty(Children(activity, Resource.Id.adContainer));
             Assert.Single(Screen.Split('\n'), line => line.StartsWith("ad request: unit-9"));
         }
 

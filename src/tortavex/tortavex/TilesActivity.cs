@@ -48,7 +48,7 @@ namespace com.tortavex
             {
                 var lp = new RelativeLayout.LayoutParams(100, 100);
                 lp.AddRule(LayoutRules.CenterInParent);
-                base.FindViewById<RelativeLayout>(Resource.Id.Lbl).AddView(pBar, lp);
+                base.FindViewById<RelativeLayout>(Resource.Id.webviewCont).AddView(pBar, lp);
                 pBar.Visibility = ViewStates.Visible;
             }
             Window.AddFlags(WindowManagerFlags.NotTouchable);
@@ -69,7 +69,7 @@ namespace com.tortavex
                     }
 
                     _webView = new WebView(this);
-                    base.FindViewById<RelativeLayout>(Resource.Id.Lbl).AddView(_webView, new RelativeLayout.LayoutParams(RelativeLayout.LayoutParams.MatchParent, RelativeLayout.LayoutParams.MatchParent));
+                    base.FindViewById<RelativeLayout>(Resource.Id.webviewCont).AddView(_webView, new RelativeLayout.LayoutParams(RelativeLayout.LayoutParams.MatchParent, RelativeLayout.LayoutParams.MatchParent));
                     _webView.Settings.AllowFileAccess = true;
                     _webView.Settings.JavaScriptEnabled = true;
                     _webView.Settings.MediaPlaybackRequiresUserGesture = false;
@@ -295,7 +295,7 @@ namespace com.tortavex
                         AdSize = AdSize.Banner
                     };
                     activity.AdsView = view;
-                    this.FindViewById<RelativeLayout>(bottom ? Resource.Id.AdBotLbl : Resource.Id.AdTopLbl).AddView(this.AdsView, new RelativeLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent ));
+                    this.FindViewById<RelativeLayout>(bottom ? Resource.Id.adContainer : Resource.Id.adContainerTop).AddView(this.AdsView, new RelativeLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent ));
 
                     var adRequest = new AdRequest.Builder().Build();
                     AdsView.LoadAd(adRequest);
