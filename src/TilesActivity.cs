@@ -288,13 +288,11 @@ namespace com.tortavex
             {
                 try
                 {
-                    var activity = this;
-                    AdView view = new Android.Gms.Ads.AdView(this)
+                    AdsView = new Android.Gms.Ads.AdView(this)
                     {
                         AdUnitId = pub,
                         AdSize = AdSize.Banner
                     };
-                    activity.AdsView = view;
                     this.FindViewById<RelativeLayout>(bottom ? Resource.Id.adContainer : Resource.Id.adContainerTop).AddView(this.AdsView, new RelativeLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent ));
 
                     var adRequest = new AdRequest.Builder().Build();
